@@ -96,7 +96,7 @@ namespace KiImageProcessOCV
         {
             get
             {
-                IObjectValue o = _tool.InputParam.get("ThresholdMin");
+                IObjectValue o = _tool.InputParam.get("MinThreshold");
                 if (o == null || o.IsDouble == false)
                     return 0;
 
@@ -108,7 +108,7 @@ namespace KiImageProcessOCV
         {
             get
             {
-                IObjectValue o = _tool.InputParam.get("ThresholdMax");
+                IObjectValue o = _tool.InputParam.get("MaxThreshold");
                 if (o == null || o.IsDouble == false)
                     return 0;
 

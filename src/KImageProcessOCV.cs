@@ -943,8 +943,8 @@ namespace KiImageProcessOCV
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
                 Mat outMatGray = new Mat();
-                // Contrast works on a clone of the colour Mat and does no gray conversion. The
-                // output keeps the input's channel count.
+                // Contrast works on a clone of the colour Mat. The whole-image output keeps the
+                // input's channel count; the ROI branch works on gray like the other steps.
                 outMatGray = mat.Clone();
                 double alpha = SigmaS;
                 double beta = SigmaR;
@@ -956,6 +956,7 @@ namespace KiImageProcessOCV
                 else
                 {
                     if (PoseTransRoi.ROICount < 1) return -1;
+                    Cv2.CvtColor(outMatGray, outMatGray, ColorConversionCodes.RGB2GRAY);
                     IROI iRoi = null;
                     RectangleF roiBounding = new RectangleF();
                     RectangleF roiRect = new RectangleF();
@@ -1533,8 +1534,7 @@ namespace KiImageProcessOCV
                 {
                     if (InputParam.DValue["ModelImage"].KImage.Image == null)//如果是被关联了
                     {
-                        // RefTool is still null on this branch, because JudgeInputImageAndHom2dRef
-                        // returned false. Any exception is swallowed by the empty catch.
+                        RefTool = InputParam.DValue["ModelImage"].RefObjectValue.Tool;
                         InputParam.DValue["ModelImage"].RefObjectValue = RefTool.InputParam.DValue["ModelImage"].ObjectValue;
                         if (RefTool.InputParam.DValue["ModelImage"].Image == null)
                             InputParam.DValue["InputImage"].KImage.CopyTo(InputParam.DValue["ModelImage"].KImage, true);

@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Installs what is missing (Debian packages), builds and runs the tests under Mono inside Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")"
+need=""
+for pkg in mono-devel libgdiplus xvfb xauth libgtk-3-0; do
+    dpkg -s "$pkg" >/dev/null 2>&1 || need="$need $pkg"
+done
+if [ -n "$need" ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need >/dev/null
+fi
+dotnet build tests/KiImageProcessOCV.Tests.csproj -nologo -v q -clp:ErrorsOnly
+dotnet build example/Example.csproj -nologo -v q -clp:ErrorsOnly
+out=tests/bin/Debug/net48
+xvfb-run -a mono "$(cat $out/xunit.console.path)" $out/KiImageProcessOCV.Tests.dll -noshadow -parallel none
