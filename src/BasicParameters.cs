@@ -438,6 +438,7 @@ namespace KiImageProcessOCV
 			}
 
 			valueItemExBox.ButtonCFG.Visible = true;
+			valueItemExBox.RangeJudgeEnable = true;
 			valueItemExBox.RangeJudgeMinValue = minValue;
 			valueItemExBox.RangeJudgeMaxValue = maxValue;
 			valueItemExBox.TrackStep = trackStep;

@@ -14,6 +14,14 @@ namespace KI.ProgramEx.UI
 {
     public class KUserControl : UserControl
     {
+        /// <summary>
+        /// The panels are laid out for 6x12 font metrics; this size gives the same metrics with the
+        /// default font here, so their layout is not scaled out of the form.
+        /// </summary>
+        public KUserControl()
+        {
+            Font = new Font(Control.DefaultFont.FontFamily, 7F);
+        }
     }
 
     public class KTextBoxEx : TextBox
@@ -132,6 +140,7 @@ namespace KI.ProgramEx.ItemUI
             ComboBoxValue.SelectedIndexChanged += ComboBoxValue_SelectedIndexChanged;
             TextBoxValue.KeyDown += TextBoxValue_KeyDown;
             TextBoxValue.Leave += (sender, e) => CommitText();
+            ButtonCFG.Click += (sender, e) => new ToolTip().Show(RangeJudgeMinValue + " ~ " + RangeJudgeMaxValue + ", " + TrackStep, ButtonCFG, 0, Height, 3000);
             Controls.Add(TextBoxValue);
             Controls.Add(ComboBoxValue);
             Controls.Add(ButtonCFG);

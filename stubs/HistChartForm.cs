@@ -101,7 +101,9 @@ namespace KI.Vision.VisionUI
             {
                 float x = LevelToX(GetGuideLine(index));
                 e.Graphics.DrawLine(pens[index], x, top, x, bottom);
-                e.Graphics.DrawString(_lineKeys[index] + " " + GetGuideLine(index), Font, pens[index].Brush, x + 2, top + 14 * index);
+                string text = _lineKeys[index] + " " + GetGuideLine(index);
+                float width = e.Graphics.MeasureString(text, Font).Width;
+                e.Graphics.DrawString(text, Font, pens[index].Brush, x + 2 + width > ClientSize.Width ? x - 2 - width : x + 2, top + 14 * index);
             }
         }
 
