@@ -13,4 +13,6 @@ fi
 dotnet build tests/KiImageProcessOCV.Tests.csproj -nologo -v q -clp:ErrorsOnly
 dotnet build example/Example.csproj -nologo -v q -clp:ErrorsOnly
 out=tests/bin/Debug/net48
-xvfb-run -a mono "$(cat $out/xunit.console.path)" $out/KiImageProcessOCV.Tests.dll -noshadow -parallel none
+# Mono's Windows Forms reads desktop colours through GTK+ 2 unless the session is KDE; OpenCV's
+# native runtime brings GTK+ 3, and the two can't share a process once OpenCV ran first.
+xvfb-run -a env DESKTOP_SESSION=KDE mono "$(cat $out/xunit.console.path)" $out/KiImageProcessOCV.Tests.dll -noshadow -parallel none
