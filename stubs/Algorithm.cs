@@ -41,7 +41,7 @@ namespace KI.ProgramEx.Algorithm
                     throw new ArgumentException("No ROI for region mode.");
                 }
                 using (Mat source = BitmapConverter.ToMat(new Bitmap(input.Image)))
-                using (Mat color = source.Channels() == 3 ? source.Clone() : source.CvtColor(source.Channels() == 1 ? ColorConversionCodes.GRAY2BGR : ColorConversionCodes.BGRA2BGR))
+                using (Mat color = source.CvtColor(ColorConversionCodes.BGRA2BGR))
                 using (Mat filtered = color.Clone())
                 {
                     for (int i = 0; i < Math.Max(1, iteration); i++)

@@ -41,7 +41,22 @@ namespace OpenCvSharp.Extensions
             else if (src.Type() == MatType.CV_8UC3) format = PixelFormat.Format24bppRgb;
             else if (src.Type() == MatType.CV_8UC4) format = PixelFormat.Format32bppArgb;
             else throw new ArgumentException("Unsupported Mat type " + src.Type());
-            Bitmap bitmap = new Bitmap(src.Width, src.Height, format);
+            Bitmap bitmap = NewBitmap(src.Width, src.Height, format);
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, src.Width, src.Height), ImageLockMode.WriteOnly, format);
+            using (Mat view = Mat.FromPixelData(src.Height, src.Width, src.Type(), data.Scan0, data.Stride))
+            {
+                src.CopyTo(view);
+            }
+            bitmap.UnlockBits(data);
+            return bitmap;
+        }
+
+        /// <summary>
+        /// A blank Bitmap; an 8-bit indexed one gets a gray palette.
+        /// </summary>
+        internal static Bitmap NewBitmap(int width, int height, PixelFormat format)
+        {
+            Bitmap bitmap = new Bitmap(width, height, format);
             if (format == PixelFormat.Format8bppIndexed)
             {
                 ColorPalette palette = bitmap.Palette;
@@ -51,12 +66,6 @@ namespace OpenCvSharp.Extensions
                 }
                 bitmap.Palette = palette;
             }
-            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, src.Width, src.Height), ImageLockMode.WriteOnly, format);
-            using (Mat view = Mat.FromPixelData(src.Height, src.Width, src.Type(), data.Scan0, data.Stride))
-            {
-                src.CopyTo(view);
-            }
-            bitmap.UnlockBits(data);
             return bitmap;
         }
     }

@@ -27,9 +27,7 @@ namespace KiImageProcessOCV.Tests
                 }
             }
             if (format == PixelFormat.Format24bppRgb) return bitmap;
-            KImage converted = new KImage();
-            converted.Image = BitmapConverter.ToBitmap(BitmapConverter.ToMat(bitmap).CvtColor(format == PixelFormat.Format8bppIndexed ? ColorConversionCodes.BGR2GRAY : ColorConversionCodes.BGR2BGRA));
-            return (Bitmap)converted.Image;
+            return BitmapConverter.ToBitmap(BitmapConverter.ToMat(bitmap).CvtColor(format == PixelFormat.Format8bppIndexed ? ColorConversionCodes.BGR2GRAY : ColorConversionCodes.BGR2BGRA));
         }
 
         /// <summary>
