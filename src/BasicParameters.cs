@@ -206,8 +206,10 @@ namespace KiImageProcessOCV
                     label8.Visible = false;
                     kValueItemExBox3.Visible = true;
                     IniValueItemExBox(kValueItemExBox3, "ThresholdTypes", null, _parameterForm);
+                    kValueItemExBox3.ComboBoxValue.SelectedObjectEvent -= new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox3_SelectedObjectEvent);
                     kValueItemExBox3.ComboBoxValue.SelectedObjectEvent += new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox3_SelectedObjectEvent);
                     kValueItemExBox3.ComboBoxValue.UpdataSelectedObjectEvent(null);
+                    kValueItemExBox3.ComboBoxValue.SelectedIndexChanged -= new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox3.ComboBoxValue.SelectedIndexChanged += new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox4.Visible = true;
                     // Thresholds are limited to 0 to 255 in steps of 1, the value range of an
@@ -235,8 +237,10 @@ namespace KiImageProcessOCV
                     label8.Visible = false;
                     kValueItemExBox3.Visible = true;
                     IniValueItemExBox(kValueItemExBox3, "ThresholdTypes", null, _parameterForm);
+                    kValueItemExBox3.ComboBoxValue.SelectedObjectEvent -= new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox3_SelectedObjectEvent);
                     kValueItemExBox3.ComboBoxValue.SelectedObjectEvent += new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox3_SelectedObjectEvent);
                     kValueItemExBox3.ComboBoxValue.UpdataSelectedObjectEvent(null);
+                    kValueItemExBox3.ComboBoxValue.SelectedIndexChanged -= new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox3.ComboBoxValue.SelectedIndexChanged += new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox4.Visible = true;
                     IniValueItemExBox(kValueItemExBox4, "MinThreshold", null, _parameterForm, true, 0, 255, 1);
@@ -244,8 +248,10 @@ namespace KiImageProcessOCV
                     IniValueItemExBox(kValueItemExBox5, "MaxThreshold", null, _parameterForm, true, 0, 255, 1);
                     kValueItemExBox6.Visible = true;
                     IniValueItemExBox(kValueItemExBox6, "MorphTypes", null, _parameterForm);
+                    kValueItemExBox6.ComboBoxValue.SelectedObjectEvent -= new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox6_SelectedObjectEvent);
                     kValueItemExBox6.ComboBoxValue.SelectedObjectEvent += new KI.ProgramEx.UI.KComboBox.SelectedObjectDelegate(kValueItemExBox6_SelectedObjectEvent);
                     kValueItemExBox6.ComboBoxValue.UpdataSelectedObjectEvent(null);
+                    kValueItemExBox6.ComboBoxValue.SelectedIndexChanged -= new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox6.ComboBoxValue.SelectedIndexChanged += new EventHandler(ComboBoxValue1_SelectedIndexChanged);
                     kValueItemExBox7.Visible = true;
                     // Kernel size is limited to 1 to 100. The lower bound of 1 keeps a zero-sized

@@ -455,9 +455,10 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
                 //灰度化
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
 
                 if (FullImageEnable)
                 {
@@ -538,8 +539,9 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
                 if (FullImageEnable)
                 {
                     // Morphology first thresholds with the same Min/Max and threshold type, so the
@@ -650,8 +652,9 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
                 if (FullImageEnable)
                 {
                     Cv2.MedianBlur(outMatGray, outMatGray, Kernel);
@@ -723,8 +726,9 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
                 if (FullImageEnable)
                 {
                     Cv2.GaussianBlur(outMatGray, outMatGray, new OpenCvSharp.Size(Kernel, Kernel), SigmaS, SigmaR, BorderTypes.Reflect101);
@@ -795,6 +799,7 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
                 /// BilateralFilter不支持in-place操作（in-place操作即src和dst相同）
                 outMatGray = mat.CvtColor(ColorConversionCodes.BGRA2BGR);
@@ -869,8 +874,9 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
                 if (FullImageEnable)
                 {
                     Cv2.Blur(outMatGray, outMatGray, new OpenCvSharp.Size(Kernel, Kernel), null, BorderTypes.Reflect101);
@@ -942,6 +948,7 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
                 // Contrast works on a clone of the colour Mat. The whole-image output keeps the
                 // input's channel count; the ROI branch works on gray like the other steps.
@@ -956,7 +963,7 @@ namespace KiImageProcessOCV
                 else
                 {
                     if (PoseTransRoi.ROICount < 1) return -1;
-                    Cv2.CvtColor(outMatGray, outMatGray, ColorConversionCodes.RGB2GRAY);
+                    Cv2.CvtColor(outMatGray, outMatGray, ColorConversionCodes.BGR2GRAY);
                     IROI iRoi = null;
                     RectangleF roiBounding = new RectangleF();
                     RectangleF roiRect = new RectangleF();
@@ -1020,8 +1027,9 @@ namespace KiImageProcessOCV
                 }
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
+                bitmap.Dispose();
                 Mat outMatGray = new Mat();
-                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.RGB2GRAY);
+                Cv2.CvtColor(mat, outMatGray, ColorConversionCodes.BGR2GRAY);
                 double g = SigmaS;
                 if (FullImageEnable)
                 {
@@ -1264,6 +1272,10 @@ namespace KiImageProcessOCV
             {
                 return null;
             }
+            finally
+            {
+                bit.Dispose();
+            }
         }
 
         /// <summary>
@@ -1423,9 +1435,9 @@ namespace KiImageProcessOCV
                 if (points == null) return img;
                 int count = points.Length;
                 if (count < 3) return img;
-                // FillConvexPoly is correct only for convex outlines. Points are shifted by the
-                // window offset so they are local to the mask.
-                Cv2.FillConvexPoly(img, ToCvPointList(roi, offsetX, offsetY), new Scalar(forceGray));
+                // FillPoly fills concave outlines too. Points are shifted by the window offset so
+                // they are local to the mask.
+                Cv2.FillPoly(img, new[] { ToCvPointList(roi, offsetX, offsetY) }, new Scalar(forceGray));
             }
             else if (roi.ROIType == KROIType.KROICircle)
             {
@@ -1563,8 +1575,9 @@ namespace KiImageProcessOCV
                 }
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                KMessageBox.Show(ex.ToString());
             }
         }
 
@@ -1604,13 +1617,17 @@ namespace KiImageProcessOCV
             // If the mask transform gives no ROI, the untransformed MaskROI is used instead.
             if (transROI == null || transROI.ROICount < 1)
             {
+                transROI = new KROIs();
                 transROI.AddROI(MaskROI);
             }
             #endregion
             ExecuteStep();
             //传递校正对象和标定对象到输出图像
-            OutputImage.Calibration = InputImage.Calibration;
-            OutputImage.CurrentCalibDataIndex = InputImage.CurrentCalibDataIndex;
+            if (InputImage != null)
+            {
+                OutputImage.Calibration = InputImage.Calibration;
+                OutputImage.CurrentCalibDataIndex = InputImage.CurrentCalibDataIndex;
+            }
             OutputImage.ObjectT = null;
             SelectImageSource(2);
             stopwatch.Stop();

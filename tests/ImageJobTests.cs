@@ -161,6 +161,7 @@ namespace KiImageProcessOCV.Tests
             {
                 Tuple.Create((IROI)new KROIRect(10, 10, 30, 20), new[] { new Point(25, 20), new Point(11, 11) }, new[] { new Point(5, 5), new Point(45, 20), new Point(25, 35) }),
                 Tuple.Create((IROI)new KROIPolygon(new PointF(10, 10), new PointF(60, 10), new PointF(10, 60)), new[] { new Point(20, 20) }, new[] { new Point(50, 50) }),
+                Tuple.Create((IROI)new KROIPolygon(new PointF(10, 10), new PointF(90, 10), new PointF(90, 90), new PointF(70, 90), new PointF(70, 30), new PointF(30, 30), new PointF(30, 90), new PointF(10, 90)), new[] { new Point(20, 50), new Point(80, 50) }, new[] { new Point(50, 60) }),
                 Tuple.Create((IROI)new KROICircle(50, 50, 20), new[] { new Point(50, 50), new Point(50, 35) }, new[] { new Point(34, 34), new Point(50, 75) }),
                 Tuple.Create((IROI)new KROIRectAR(50, 50, 60, 20, 90), new[] { new Point(50, 25) }, new[] { new Point(75, 50) }),
                 Tuple.Create((IROI)new KROIRing(50, 50, 30, 15, 0, 270), new[] { new Point(28, 50), new Point(50, 28), new Point(72, 48) }, new[] { new Point(50, 50), new Point(65, 65) }),
@@ -222,6 +223,11 @@ namespace KiImageProcessOCV.Tests
             Assert.Equal(2, tool.ImageSource);
             Assert.True(tool.ElapsedTime > 0);
             Assert.False(string.IsNullOrEmpty(tool.RunMsg));
+
+            KImageProcessOCV unset = new KImageProcessOCV();
+            unset.InputParam.add("InputImage", null);
+            unset.Execute();
+            Assert.Equal(2, unset.ImageSource);
         }
 
         [Fact]

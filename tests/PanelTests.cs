@@ -3,6 +3,7 @@ using KI.ProgramEx.ItemUI;
 using KI.Vision.VisionUI;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -48,6 +49,10 @@ namespace KiImageProcessOCV.Tests
                 Assert.True(Row(panel, 5).Visible);
                 Assert.False(Row(panel, 6).Visible);
                 Assert.Same(tool.InputParam.get("MinThreshold"), Row(panel, 4).SelectedObject);
+                Row(panel, 1).ComboBoxValue.Text = "KMorphology";
+                Row(panel, 1).ComboBoxValue.Text = "KThreshold";
+                FieldInfo builders = typeof(KI.ProgramEx.UI.KComboBox).GetField("SelectedObjectEvent", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.Single(((System.Delegate)builders.GetValue(Row(panel, 3).ComboBoxValue)).GetInvocationList());
 
                 Row(panel, 4).TextBoxValue.Text = "95";
                 Row(panel, 4).CommitText();
