@@ -421,7 +421,7 @@ namespace KiImageProcessOCV
         /// 0.2 and so on. The Enter handler is added on every call that passes one, so repeated
         /// calls stack handlers.
         /// </summary>
-        private void IniValueItemExBox(KValueItemExBox valueItemExBox, string keyName, EventHandler valueItemExBoxEnter, KParameterForm paramterForm, bool RangeJudgeEnable = false, double minValue = 0, double maxValue = 255, double trackStep = 1)
+        private void IniValueItemExBox(KValueItemExBox valueItemExBox, string keyName, EventHandler valueItemExBoxEnter, KParameterForm parameterForm, bool rangeJudgeEnable = false, double minValue = 0, double maxValue = 255, double trackStep = 1)
 		{ 
 			valueItemExBox.SelectedObject = _tool.InputParam.getOValueFromKey(keyName);
 			valueItemExBox.ButtonRefValue.Visible = false;
@@ -432,12 +432,12 @@ namespace KiImageProcessOCV
 
 			// Tag is only written for a non-null form, so a null form leaves any earlier Tag in
 			// place.
-			if (paramterForm != null)
+			if (parameterForm != null)
 			{
-				valueItemExBox.Tag = paramterForm;
+				valueItemExBox.Tag = parameterForm;
 			}
 
-			if (!RangeJudgeEnable)
+			if (!rangeJudgeEnable)
 			{
 				valueItemExBox.RangeJudgeEnable = false;
 				return;

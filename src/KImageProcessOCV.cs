@@ -323,13 +323,11 @@ namespace KiImageProcessOCV
         /// <summary>
         /// 获得形态学处理类型
         /// </summary>
-        /// <param name="thresholdMode">形态学处理类型字符串</param>
+        /// <param name="morphMode">形态学处理类型字符串</param>
         /// <returns>形态学处理类型</returns>
-        private OpenCvSharp.MorphTypes GetMorphTypes(string thresholdMode)
+        private OpenCvSharp.MorphTypes GetMorphTypes(string morphMode)
         {
-            // The switch reads the MorphMode property, not the parameter, so the argument has no
-            // effect.
-            switch (MorphMode)
+            switch (morphMode)
             {
                 case "BlackHat":
                     return OpenCvSharp.MorphTypes.BlackHat;
@@ -788,7 +786,7 @@ namespace KiImageProcessOCV
         /// </summary>
         /// <param name="inputImage">输入图像</param>
         /// <returns>1正常执行，-1异常，0未执行</returns>
-        private int ExecuteBilateralFilterFilter(KImage inputImage)
+        private int ExecuteBilateralFilter(KImage inputImage)
         {
             int flag = 0;
             try
@@ -1090,52 +1088,52 @@ namespace KiImageProcessOCV
         /// <summary>
         /// 将C++(unsigned char)转化为C#(byte)
         /// </summary>
-        /// <param name="intData">intData</param>
+        /// <param name="value">value</param>
         /// <returns></returns>
-        private byte KSaturateCast(float intData)
+        private byte KSaturateCast(float value)
         {
             // The cast to byte happens before the range checks. Inputs above 255 come from values
             // over 1 in the gamma table and are not clamped to 255 by the checks that follow.
-            byte intTemp = (byte)intData;
-            if (intTemp < 0)
-                intTemp = 0;
-            else if (intTemp > 255)
-                intTemp = 255;
-            return intTemp;
+            byte result = (byte)value;
+            if (result < 0)
+                result = 0;
+            else if (result > 255)
+                result = 255;
+            return result;
         }
 
         /// <summary>
         /// 灰度直方图操作，对比度增强
         /// </summary>
-        /// <param name="intMat">intMat</param>
+        /// <param name="inputMat">inputMat</param>
         /// <param name="alpha">alpha</param>
         /// <param name="beta">beta</param>
         /// <returns></returns>
-        private Mat FunctionContrastEnhancement(Mat intMat, double alpha, double beta)
+        private Mat FunctionContrastEnhancement(Mat inputMat, double alpha, double beta)
         {
-            Mat ret = new Mat(intMat.Size(), intMat.Type());
+            Mat ret = new Mat(inputMat.Size(), inputMat.Type());
             // ConvertTo with the same type computes saturate(alpha*p + beta). For example, alpha
             // 1.5 and beta 10 map 100 to 160 and 200 to 255.
-            intMat.ConvertTo(ret, intMat.Type(), alpha, beta);
+            inputMat.ConvertTo(ret, inputMat.Type(), alpha, beta);
             return ret;
         }
 
         /// <summary>
         /// 伽玛操作
         /// </summary>
-        /// <param name="intMat">intMat</param>
+        /// <param name="inputMat">inputMat</param>
         /// <param name="gamma">gamma</param>
         /// <returns></returns>
-        private unsafe Mat FunctionGamma(Mat intMat, double gamma)
+        private unsafe Mat FunctionGamma(Mat inputMat, double gamma)
         {
-            Mat ret = new Mat(intMat.Size(), intMat.Type());
+            Mat ret = new Mat(inputMat.Size(), inputMat.Type());
             Mat lutMat = new Mat(1, 256, MatType.CV_8U);
             byte* lutMat_ptr = (byte*)lutMat.Data;
             for (int i = 0; i < 256; ++i)
                 lutMat_ptr[i] = KSaturateCast((float)((Math.Pow((i / 255.0), gamma) * 255.0)));
             // LUT needs an 8-bit source, and it works on every channel of a colour Mat in the same
             // way.
-            Cv2.LUT(intMat, lutMat, ret);
+            Cv2.LUT(inputMat, lutMat, ret);
             return ret;
         }
 
@@ -1144,9 +1142,9 @@ namespace KiImageProcessOCV
         /// </summary>
         /// <param name="matInput">输入图像</param>
         /// <param name="matOutput">输出图像</param>
-        /// <param name="Gamma">gamma</param>
+        /// <param name="gamma">gamma</param>
         /// <param name="fC"></param>
-        private unsafe void gammaTransformation(Mat matInput, Mat matOutput, double Gamma, float fC)
+        private unsafe void GammaTransformation(Mat matInput, Mat matOutput, double gamma, float fC)
         {
             // matOutput is a by-value parameter, so the caller never sees the Mat created here.
             matOutput = (Mat)Mat.Zeros(matInput.Rows, matInput.Cols, matInput.Type());
@@ -1154,7 +1152,7 @@ namespace KiImageProcessOCV
             byte[] gammaMap = new byte[256];
             for (int i = 0; i < gammaMap.Length; i++)
             {
-                double gammaPow = Math.Pow(i * gammaNormalize, Gamma) * fC;
+                double gammaPow = Math.Pow(i * gammaNormalize, gamma) * fC;
                 // Results are capped at 1 before scaling, so fC gains above 1 saturate at 255
                 // instead of wrapping.
                 gammaPow = gammaPow > 1 ? 1 : gammaPow;
@@ -1215,19 +1213,19 @@ namespace KiImageProcessOCV
                 byte* ptr = (byte*)data.Scan0.ToPointer();
                 //这里是进行位图对齐的，不用处理的话有可能图像会看到花屏
                 offset = data.Stride - width * 3;
-                int tempVal, g, r;
+                int b, g, r;
                 //遍历每一个像素
                 for (int i = 0; i < height; i++)
                 {
                     for (int j = 0; j < width; j++)
                     {
                         //加上原图的rgb以及亮度，对应于（B = B + B2 + L）
-                        tempVal = *ptr + bVal + brightVal;
+                        b = *ptr + bVal + brightVal;
                         //计算新像素在对比度调节系数下的值
-                        tempVal = Convert.ToInt32((((tempVal / 255.0) - 0.5) * paramCont + 0.5) * 255);
+                        b = Convert.ToInt32((((b / 255.0) - 0.5) * paramCont + 0.5) * 255);
                         //用0和255限制一下像素的取值
-                        if (tempVal > 255) tempVal = 255;
-                        else if (tempVal < 0) tempVal = 0;
+                        if (b > 255) b = 255;
+                        else if (b < 0) b = 0;
                         //同上（G = G + G2 + L）
                         g = *(ptr + 1) + gVal + brightVal;
                         g = Convert.ToInt32((((g / 255.0) - 0.5) * paramCont + 0.5) * 255);
@@ -1239,7 +1237,7 @@ namespace KiImageProcessOCV
                         if (r > 255) r = 255;
                         else if (r < 0) r = 0;
                         //对应于B = B
-                        *ptr = (byte)tempVal;
+                        *ptr = (byte)b;
                         //对应于G = G
                         *(ptr + 1) = (byte)g;
                         //对应于R = R
@@ -1281,13 +1279,13 @@ namespace KiImageProcessOCV
         /// <summary>
         /// 将区域部分转换成mask
         /// </summary>
-        /// <param name="intImage">输入图像</param>
+        /// <param name="inputMat">输入图像</param>
         /// <param name="iroi">ROI信息</param>
         /// <param name="validRectf">矩阵信息</param>
         /// <param name="pos">位置信息（图像处理）</param>
         /// <param name="mask">掩膜</param>
         /// <returns></returns>
-        private Mat GetLocalMatAndMask(Mat intImage, IROI iroi, RectangleF validRectf, ref Mat pos, ref Mat mask)
+        private Mat GetLocalMatAndMask(Mat inputMat, IROI iroi, RectangleF validRectf, ref Mat pos, ref Mat mask)
         {
             try
             {
@@ -1301,7 +1299,7 @@ namespace KiImageProcessOCV
                 if (height < 2) return null;
                 // The OpenCvSharp indexer is [rowStart, rowEnd, colStart, colEnd], so Y goes
                 // first. A 100x40 rect at (10,20) gives rows 20..60 and columns 10..110.
-                Mat posMat = intImage[offsetY, offsetY + height, offsetX, offsetX + width];
+                Mat posMat = inputMat[offsetY, offsetY + height, offsetX, offsetX + width];
                 // This check is a no-op for the gray input from the grayscale paths. It still
                 // matters for three-channel Mats, because the mask-and step needs the window to be
                 // single-channel.
@@ -1315,13 +1313,13 @@ namespace KiImageProcessOCV
                 SetMaskROIs(mask, iroi, offsetX, offsetY, 255, 0);
                 // posMat is ANDed with mask + ~mask, which is all 255 in every pixel, so the AND
                 // leaves the values alone but makes posMat a new Mat that does not share memory
-                // with intImage. The filter can then write into it without touching the full image
+                // with inputMat. The filter can then write into it without touching the full image
                 // before the masked copy-back.
                 posMat = (Mat)(posMat & (Mat)(mask + ~mask));
-                // pos is a second view of the same window, and it does share memory with intImage.
+                // pos is a second view of the same window, and it does share memory with inputMat.
                 // The caller's CopyTo(pos, mask) writes the processed ROI pixels straight into the
                 // full-image Mat.
-                pos = intImage[offsetY, offsetY + height, offsetX, offsetX + width];
+                pos = inputMat[offsetY, offsetY + height, offsetX, offsetX + width];
                 return posMat;
             }
             catch
@@ -1376,10 +1374,10 @@ namespace KiImageProcessOCV
         /// <param name="rois">ROI信息</param>
         /// <param name="offsetX">X偏移</param>
         /// <param name="offsetY">Y偏移</param>
-        /// <param name="forceGray">前景灰度</param>
+        /// <param name="foreGray">前景灰度</param>
         /// <param name="backGray">背景灰度</param>
         /// <returns></returns>
-        public Mat SetMaskROIs(Mat img, IROI rois, float offsetX = 0, float offsetY = 0, int forceGray = 0, int backGray = 255)
+        public Mat SetMaskROIs(Mat img, IROI rois, float offsetX = 0, float offsetY = 0, int foreGray = 0, int backGray = 255)
         {
             if (img == null) return img;
             if (rois == null) return img;
@@ -1392,22 +1390,22 @@ namespace KiImageProcessOCV
                     if (index >= rois.ROICount) continue;
                     IROI iRoi = rois.GetROI(index);
                     if (iRoi == null) continue;
-                    SetMaskROIs(img, iRoi, offsetX, offsetY, forceGray, backGray);
+                    SetMaskROIs(img, iRoi, offsetX, offsetY, foreGray, backGray);
                 }
             }
             else if (rois.ROIType == KROIType.KROIRect ||
                 rois.ROIType == KROIType.KROICircle ||
                 rois.ROIType == KROIType.KROIRectAR)
             {
-                img = SetMaskMat(img, rois, offsetX, offsetY, forceGray, backGray);
+                img = SetMaskMat(img, rois, offsetX, offsetY, foreGray, backGray);
             }
             else if (rois.ROIType == KROIType.KROIPolygon)
             {
-                img = SetMaskMat(img, rois, offsetX, offsetY, forceGray, backGray);
+                img = SetMaskMat(img, rois, offsetX, offsetY, foreGray, backGray);
             }
             else if (rois.ROIType == KROIType.KROIRing)
             {
-                img = SetMaskMat(img, rois, offsetX, offsetY, forceGray, backGray);
+                img = SetMaskMat(img, rois, offsetX, offsetY, foreGray, backGray);
             }
             return img;
         }
@@ -1419,10 +1417,10 @@ namespace KiImageProcessOCV
         /// <param name="roi">ROI信息</param>
         /// <param name="offsetX">X偏移</param>
         /// <param name="offsetY">Y偏移</param>
-        /// <param name="forceGray">前景灰度</param>
+        /// <param name="foreGray">前景灰度</param>
         /// <param name="backGray">背景灰度</param>
         /// <returns></returns>
-        public Mat SetMaskMat(Mat img, IROI roi, float offsetX = 0, float offsetY = 0, int forceGray = 0, int backGray = 255)
+        public Mat SetMaskMat(Mat img, IROI roi, float offsetX = 0, float offsetY = 0, int foreGray = 0, int backGray = 255)
         {
             if (img == null) return img;
             if (roi == null) return img;
@@ -1437,7 +1435,7 @@ namespace KiImageProcessOCV
                 if (count < 3) return img;
                 // FillPoly fills concave outlines too. Points are shifted by the window offset so
                 // they are local to the mask.
-                Cv2.FillPoly(img, new[] { ToCvPointList(roi, offsetX, offsetY) }, new Scalar(forceGray));
+                Cv2.FillPoly(img, new[] { ToCvPointList(roi, offsetX, offsetY) }, new Scalar(foreGray));
             }
             else if (roi.ROIType == KROIType.KROICircle)
             {
@@ -1445,7 +1443,7 @@ namespace KiImageProcessOCV
                 OpenCvSharp.Point center = new OpenCvSharp.Point();
                 center.X = (int)(roi.Center.X - offsetX);
                 center.Y = (int)(roi.Center.Y - offsetY);
-                Cv2.Circle(img, center, (int)roi.Radius, new Scalar(forceGray), -1);
+                Cv2.Circle(img, center, (int)roi.Radius, new Scalar(foreGray), -1);
             }
             else if (roi.ROIType == KROIType.KROIRectAR)
             {
@@ -1463,7 +1461,7 @@ namespace KiImageProcessOCV
                     angle,
                     0,
                     360.0,
-                    new Scalar(forceGray),
+                    new Scalar(foreGray),
                     thickness: -1);
             }
             else if (roi.ROIType == KROIType.KROIRing)
@@ -1484,11 +1482,11 @@ namespace KiImageProcessOCV
                 if (startAngle > 360)
                 {
                     startAngle -= 360;
-                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, 0, startAngle, new Scalar(forceGray), -1);
+                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, 0, startAngle, new Scalar(foreGray), -1);
                     Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, 0, startAngle, new Scalar(backGray), -1);
                     startAngle = 360;
                 }
-                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, totalAngle, startAngle, new Scalar(forceGray), -1);
+                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, totalAngle, startAngle, new Scalar(foreGray), -1);
                 Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, totalAngle, startAngle, new Scalar(backGray), -1);
             }
             return img;
