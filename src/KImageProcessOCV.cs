@@ -798,9 +798,8 @@ namespace KiImageProcessOCV
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
                 bitmap.Dispose();
-                Mat outMatGray = new Mat();
-                /// BilateralFilter不支持in-place操作（in-place操作即src和dst相同）
-                outMatGray = mat.CvtColor(ColorConversionCodes.BGRA2BGR);
+                // BilateralFilter不支持in-place操作（in-place操作即src和dst相同）
+                Mat outMatGray = mat.CvtColor(ColorConversionCodes.BGRA2BGR);
                 if (FullImageEnable)
                 {
                     Cv2.BilateralFilter(outMatGray, outMatGray, Kernel, SigmaS, SigmaR, BorderTypes.Reflect101);
@@ -947,10 +946,9 @@ namespace KiImageProcessOCV
                 Bitmap bitmap = new Bitmap(inputImage.Image);
                 Mat mat = BitmapConverter.ToMat(bitmap);
                 bitmap.Dispose();
-                Mat outMatGray = new Mat();
                 // Contrast works on a clone of the colour Mat. The whole-image output keeps the
                 // input's channel count; the ROI branch works on gray like the other steps.
-                outMatGray = mat.Clone();
+                Mat outMatGray = mat.Clone();
                 double alpha = SigmaS;
                 double beta = SigmaR;
                 if (FullImageEnable)
@@ -1147,7 +1145,7 @@ namespace KiImageProcessOCV
         private unsafe void GammaTransformation(Mat matInput, Mat matOutput, double gamma, float fC)
         {
             // matOutput is a by-value parameter, so the caller never sees the Mat created here.
-            matOutput = (Mat)Mat.Zeros(matInput.Rows, matInput.Cols, matInput.Type());
+            matOutput = Mat.Zeros(matInput.Rows, matInput.Cols, matInput.Type());
             double gammaNormalize = 1 / 255.0;
             byte[] gammaMap = new byte[256];
             for (int i = 0; i < gammaMap.Length; i++)
@@ -1307,7 +1305,7 @@ namespace KiImageProcessOCV
                 {
                     Cv2.CvtColor(posMat, posMat, ColorConversionCodes.BGR2GRAY);
                 }
-                mask = (Mat)Mat.Zeros(posMat.Size(), MatType.CV_8UC1);
+                mask = Mat.Zeros(posMat.Size(), MatType.CV_8UC1);
                 // SetMaskROIs gets the rect's offset so the ROI's absolute image coordinates land
                 // in the local window. The ROI is drawn as 255 on a zero background.
                 SetMaskROIs(mask, iroi, offsetX, offsetY, 255, 0);
@@ -1315,7 +1313,7 @@ namespace KiImageProcessOCV
                 // leaves the values alone but makes posMat a new Mat that does not share memory
                 // with inputMat. The filter can then write into it without touching the full image
                 // before the masked copy-back.
-                posMat = (Mat)(posMat & (Mat)(mask + ~mask));
+                posMat = posMat & (Mat)(mask + ~mask);
                 // pos is a second view of the same window, and it does share memory with inputMat.
                 // The caller's CopyTo(pos, mask) writes the processed ROI pixels straight into the
                 // full-image Mat.
@@ -1533,7 +1531,6 @@ namespace KiImageProcessOCV
             try
             {
                 ITool RefTool;
-                string crtUserName = UserName;
                 #region 执行额外操作
                 //如果是建模时需要的额外操作
                 if (JudgeInputImageAndHom2dRef(out RefTool))//如果是只关联仿射变换矩阵
