@@ -1441,7 +1441,7 @@ namespace KiImageProcessOCV
                 OpenCvSharp.Point center = new OpenCvSharp.Point();
                 center.X = (int)(roi.Center.X - offsetX);
                 center.Y = (int)(roi.Center.Y - offsetY);
-                Cv2.Circle(img, center, (int)roi.Radius, new Scalar(foreGray), -1);
+                Cv2.Circle(img, center, (int)roi.Radius, new Scalar(foreGray), Cv2.FILLED);
             }
             else if (roi.ROIType == KROIType.KROIRectAR)
             {
@@ -1460,7 +1460,7 @@ namespace KiImageProcessOCV
                     0,
                     360.0,
                     new Scalar(foreGray),
-                    thickness: -1);
+                    thickness: Cv2.FILLED);
             }
             else if (roi.ROIType == KROIType.KROIRing)
             {
@@ -1480,12 +1480,12 @@ namespace KiImageProcessOCV
                 if (startAngle > 360)
                 {
                     startAngle -= 360;
-                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, 0, startAngle, new Scalar(foreGray), -1);
-                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, 0, startAngle, new Scalar(backGray), -1);
+                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, 0, startAngle, new Scalar(foreGray), Cv2.FILLED);
+                    Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, 0, startAngle, new Scalar(backGray), Cv2.FILLED);
                     startAngle = 360;
                 }
-                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, totalAngle, startAngle, new Scalar(foreGray), -1);
-                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, totalAngle, startAngle, new Scalar(backGray), -1);
+                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.Radius, roi.Radius), 0, totalAngle, startAngle, new Scalar(foreGray), Cv2.FILLED);
+                Cv2.Ellipse(img, center, new OpenCvSharp.Size(roi.InnerRadius, roi.InnerRadius), 0, totalAngle, startAngle, new Scalar(backGray), Cv2.FILLED);
             }
             return img;
         }
