@@ -11,7 +11,7 @@ using static KiImageProcessOCV.Tests.TestImages;
 
 namespace KiImageProcessOCV.Tests
 {
-    public class ImageJobTests
+    public class ImageProcessTests
     {
         private static readonly string[] ThresholdNames = { "Binary", "BinaryInv", "Mask", "Otsu", "Tozero", "TozeroInv", "Triangle", "Trunc" };
 
